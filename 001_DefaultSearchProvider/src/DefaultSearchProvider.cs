@@ -16,7 +16,7 @@ namespace DefaultSearchProvider
     /// Serializable so the public settable properties can round-trip through the settings file.
     /// </summary>
     [Serializable]
-    [Provider(ProviderTypes.Application)]
+    [Provider(ProviderTypes.Search)]
     public class DefaultSearchProvider : ISearchProvider
     {
         #region Config Properties

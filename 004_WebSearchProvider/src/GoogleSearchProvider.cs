@@ -13,8 +13,8 @@ namespace WebSearchProvider
     /// Saved settings live in application data under the full type name plus ".config", read back
     /// by Initialize.
     /// </summary>
-    [Provider( HarmonyProviders.ProviderTypes.COMMAND_PROVIDER )]
-    public class GoogleSearchProvider : ICommandProvider
+    [Provider( HarmonyProviders.ProviderTypes.Command )]
+    public class GoogleSearchProvider : IProvider
     {
         #region PROPERTIES
 
@@ -49,11 +49,11 @@ namespace WebSearchProvider
 
                     // To read the file, create a StreamReader.
                     StreamReader ReadFileStream = new StreamReader( Environment.GetFolderPath( Environment.SpecialFolder.ApplicationData ) + "\\Harmony\\Plugins\\" + GetType() + ".config" );
-                    IProvider Provider = (IProvider) SerializerObj.Deserialize( ReadFileStream );
+                    IProvider LoadedProvider = (IProvider) SerializerObj.Deserialize( ReadFileStream );
 
                     ReadFileStream.Close();
 
-                    return Provider;
+                    return LoadedProvider;
                 }
                 catch
                 {}

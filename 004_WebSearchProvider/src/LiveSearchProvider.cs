@@ -12,8 +12,8 @@ namespace WebSearchProvider
     /// <summary>
     /// Stores its name and shortcut keys in application data as the full type name plus ".config".
     /// </summary>
-    [Provider( HarmonyProviders.ProviderTypes.COMMAND_PROVIDER )]
-    public class LiveSearchProvider : ICommandProvider
+    [Provider( HarmonyProviders.ProviderTypes.Command )]
+    public class LiveSearchProvider : IProvider
     {
         #region PROPERTIES
 
@@ -47,11 +47,11 @@ namespace WebSearchProvider
 
                     // To read the file, create a StreamReader.
                     StreamReader ReadFileStream = new StreamReader( Environment.GetFolderPath( Environment.SpecialFolder.ApplicationData ) + "\\Harmony\\Plugins\\" + GetType() + ".config" );
-                    IProvider Provider = (IProvider) SerializerObj.Deserialize( ReadFileStream );
+                    IProvider LoadedProvider = (IProvider) SerializerObj.Deserialize( ReadFileStream );
 
                     ReadFileStream.Close();
 
-                    return Provider;
+                    return LoadedProvider;
                 }
                 catch
                 {}

@@ -12,8 +12,8 @@ namespace WebSearchProvider
     /// Registered as a command provider; settings persist as XML under the user's application data
     /// folder, in a file named after the full type name plus ".config".
     /// </summary>
-    [Provider( HarmonyProviders.ProviderTypes.COMMAND_PROVIDER )]
-    public class WeatherProvider : ICommandProvider
+    [Provider( HarmonyProviders.ProviderTypes.Command )]
+    public class WeatherProvider : IProvider
     {
         #region PROPERTIES
 
@@ -50,11 +50,11 @@ namespace WebSearchProvider
                     StreamReader ReadFileStream = new StreamReader( Environment.GetFolderPath( Environment.SpecialFolder.ApplicationData ) + "\\Harmony\\Plugins\\" + GetType() + ".config" );
                     // XmlSerializer restores only the public read-write properties, so Version
                     // always comes from the assembly, never from the file.
-                    IProvider Provider = (IProvider) SerializerObj.Deserialize( ReadFileStream );
+                    IProvider LoadedProvider = (IProvider) SerializerObj.Deserialize( ReadFileStream );
 
                     ReadFileStream.Close();
 
-                    return Provider;
+                    return LoadedProvider;
                 }
                 catch
                 {}

@@ -12,8 +12,8 @@ namespace WebSearchProvider
     /// Opens an encyclopedia article named by the command; the settings file is named after the
     /// full type name plus ".config".
     /// </summary>
-    [Provider( HarmonyProviders.ProviderTypes.COMMAND_PROVIDER )]
-    public class WikipediaSearchProvider : ICommandProvider
+    [Provider( HarmonyProviders.ProviderTypes.Command )]
+    public class WikipediaSearchProvider : IProvider
     {
         #region PROPERTIES
 
@@ -48,11 +48,11 @@ namespace WebSearchProvider
 
                     // To read the file, create a StreamReader.
                     StreamReader ReadFileStream = new StreamReader( Environment.GetFolderPath( Environment.SpecialFolder.ApplicationData ) + "\\Harmony\\Plugins\\" + GetType() + ".config" );
-                    IProvider Provider = (IProvider) SerializerObj.Deserialize( ReadFileStream );
+                    IProvider LoadedProvider = (IProvider) SerializerObj.Deserialize( ReadFileStream );
 
                     ReadFileStream.Close();
 
-                    return Provider;
+                    return LoadedProvider;
                 }
                 catch
                 {}
