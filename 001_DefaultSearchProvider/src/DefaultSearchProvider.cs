@@ -97,9 +97,8 @@ namespace DefaultSearchProvider
                 try
                 {
                     string[] sa = _searchString.Split(' ');
-                    // First word is the program, the rest its arguments; Replace removes every
-                    // occurrence of that word, not just the first, and leaves the leading space.
-                    System.Diagnostics.Process.Start(sa[0], _searchString.Replace(sa[0],""));
+                    // First word is the program, the text after it its arguments.
+                    System.Diagnostics.Process.Start(sa[0], _searchString.Substring(sa[0].Length));
                 }
                 catch
                 {
@@ -163,10 +162,9 @@ namespace DefaultSearchProvider
         public object Search(string _searchString)
         {
             _searchString = _searchString.ToLower();
-            _searchString = Regex.Escape(_searchString);
             Regex reg = new Regex(_searchString);
-            // The search text is escaped, so it matches as a literal substring of the lowercased
-            // name; an empty string matches every application.
+            // The search text is a pattern (MainForm sends "n.*p.*" for "np") matched against the
+            // lowercased name; an empty string matches every application.
             currentFiles = from item in HarmonyIndex.Index.IndexDatabase.Descendants("item")
                            where item.Element("FileType").Value == "Application" && reg.IsMatch(item.Element("Name").Value.ToLower().ToString())
                            let l = new { item = item, aCount = Convert.ToInt32(item.Element("AccessCount").Value) }
