@@ -16,11 +16,6 @@ namespace HarmonyTests
             return XDocument.Load(index).Descendants("item").ToLookup(i => i.Element("Name").Value, i => i.Element("FileType").Value);
         }
 
-        static int SavedAccessCount(string index, string name)
-        {
-            return (int)XDocument.Load(index).Descendants("item").Single(i => i.Element("Name").Value == name).Element("AccessCount");
-        }
-
         [Fact]
         public void ReindexFindsWatchedFilesAndKeepsAccessCounts()
         {
@@ -35,10 +30,10 @@ namespace HarmonyTests
             Assert.NotEqual("Application", items["News"].Single());
 
             Index.IncrementAccessCount(Path.Combine(appData, "Start Menu", "Notepad.lnk"));
-            Assert.Equal(1, SavedAccessCount(index, "Notepad"));
+            Assert.Equal(1, TestHome.SavedAccessCount(index, "Notepad"));
 
             TestHome.Reindex(index);
-            Assert.Equal(1, SavedAccessCount(index, "Notepad"));
+            Assert.Equal(1, TestHome.SavedAccessCount(index, "Notepad"));
         }
 
         [Fact]

@@ -1,6 +1,4 @@
 using System.IO;
-using System.Linq;
-using System.Xml.Linq;
 using HarmonyIndex;
 using HarmonyProviders;
 using Xunit;
@@ -75,8 +73,7 @@ namespace HarmonyTests
             ProviderManager.Execute("", "notepad");
 
             Assert.True(TestHome.Appears(notepad + ".ran"));
-            Assert.Equal(1, (int)XDocument.Load(index).Descendants("item")
-                    .Single(i => i.Element("FileName").Value == notepad).Element("AccessCount"));
+            Assert.Equal(1, TestHome.SavedAccessCount(index, "Notepad"));
         }
 
         [Fact]

@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using System.Xml.Linq;
 using HarmonyProviders;
 using Xunit;
 
@@ -63,6 +65,14 @@ namespace HarmonyTests
             HarmonyIndex.Index.LoadDatabase(index);
             HarmonyIndex.Index.RebuildIndex();
             Assert.True(SpinWait.SpinUntil(() => !HarmonyIndex.Index.BuildingIndex, 10000));
+        }
+
+        /// <summary>
+        /// Reads a file's AccessCount, by name, from the saved index
+        /// </summary>
+        public static int SavedAccessCount(string index, string name)
+        {
+            return (int)XDocument.Load(index).Descendants("item").Single(i => i.Element("Name").Value == name).Element("AccessCount");
         }
 
         /// <summary>
