@@ -57,10 +57,12 @@ namespace DefaultSearchProvider
                     // Deserializes a new instance of this type; any read or parse failure falls
                     // through to the defaults below.
                     XmlSerializer xs = new XmlSerializer(this.GetType());
-                    StreamReader sr = new StreamReader(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Harmony\Plugins\" + this.GetType().ToString() + ".config");
-                    IProvider p = (IProvider)xs.Deserialize(sr);
-                    sr.Close();
-                    return p;
+                    using (StreamReader sr = new StreamReader(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Harmony\Plugins\" + this.GetType().ToString() + ".config"))
+                    {
+                        IProvider p = (IProvider)xs.Deserialize(sr);
+                        sr.Close();
+                        return p;
+                    }
                 }
                 catch { }
             }

@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Forms;
 using System.IO;
+using System.Text.RegularExpressions;
 
 using HarmonyProviders;
 using HarmonyIndex;
@@ -84,9 +85,9 @@ namespace Harmony
                 // Attempt to initialize all the providers in the Plugin folder
                 ProviderManager.Initialize(true, Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Harmony\\Plugins");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                System.Windows.MessageBox.Show("No plugin directory found.  The directory will now be created.");
+                System.Windows.MessageBox.Show("The plugins could not all be loaded: " + ex.Message);
                 Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Harmony\\Plugins");
             }
 
@@ -155,9 +156,11 @@ namespace Harmony
             //only do this if a mouse button is pressed
             if (e.Button != MouseButtons.None)
             {
-                // Window position and size are converted to an integer rectangle and checked
-                // against the click point. Any button press outside it hides the popup.
-                Rectangle bounds = new Rectangle((int)this.Left, (int)this.Top, (int)this.Width, (int)this.Height);
+                // Window position and size are converted from device-independent units to screen
+                // pixels and checked against the click point. Any button press outside it hides
+                // the popup.
+                System.Windows.Media.Matrix toPixels = PresentationSource.FromVisual(this).CompositionTarget.TransformToDevice;
+                Rectangle bounds = new Rectangle((int)(this.Left * toPixels.M11), (int)(this.Top * toPixels.M22), (int)(this.Width * toPixels.M11), (int)(this.Height * toPixels.M22));
                 if(!bounds.Contains(e.Location))
                 {
                     this.Hide();
@@ -207,7 +210,7 @@ namespace Harmony
             {
                 if (txtSearch.Text.Length > 0)
                 {
-                    if (searchOnKeyPress)
+                    if (searchOnKeyPress && ProviderManager.GetDefaultProvider() != null)
                     {
                         // The pattern is rebuilt from scratch on every change.
                         currentEntry = "";
@@ -219,8 +222,8 @@ namespace Harmony
                         processedEntry = processedEntry.Replace(@"\", @"\\");
                         
                         // This turns the typed text into a loose pattern: each character is
-                        // followed by ".*", and '*' becomes a literal "\*". For example "nt"
-                        // becomes "n.*t.*", which matches "Notepad" if the provider compares
+                        // escaped and followed by ".*", and '*' becomes a literal "\*". For example
+                        // "nt" becomes "n.*t.*", which matches "Notepad" if the provider compares
                         // without case.
                         for (int i = 0; i < processedEntry.Length; i++)
                         {
@@ -228,7 +231,7 @@ namespace Harmony
                             {
                                 if (processedEntry[i] != '*')
                                 {
-                                    currentEntry += processedEntry[i] + ".*";
+                                    currentEntry += Regex.Escape(processedEntry[i].ToString()) + ".*";
                                 }
                                 else
                                 {
@@ -309,10 +312,11 @@ namespace Harmony
         void actHook_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             // Arrow keys move the default provider's selection only while the box is visible and
-            // focused. Otherwise they pass through to other programs.
+            // focused and a default provider is loaded. Otherwise they pass through to other
+            // programs.
             if (this.IsVisible)
             {
-                if (txtSearch.IsFocused)
+                if (txtSearch.IsFocused && ProviderManager.GetDefaultProvider() != null)
                 {
                     if (e.KeyCode == Keys.Up)
                     {
@@ -367,6 +371,7 @@ namespace Harmony
             {
                 this.Show();
 
+                actHook.OnMouseActivity -= new System.Windows.Forms.MouseEventHandler(actHook_OnMouseActivity);
                 actHook.OnMouseActivity += new System.Windows.Forms.MouseEventHandler(actHook_OnMouseActivity);
                 // Clearing first means each opening starts with "Type to search" and a fresh
                 // selection.
@@ -401,7 +406,7 @@ namespace Harmony
                 // Clearing the text on hide raises TextChanged, which resets the label.
                 this.txtSearch.Text = "";
                 // Removing a new delegate works because delegates for the same method and target
-                // are equal. Every Alt+Space adds a subscription, and each hide removes only one.
+                // are equal. Alt+Space keeps a single subscription, so this hide removes it.
                 actHook.OnMouseActivity -= new System.Windows.Forms.MouseEventHandler(actHook_OnMouseActivity);
             }
         }

@@ -46,12 +46,14 @@ namespace WebSearchProvider
                     XmlSerializer SerializerObj = new XmlSerializer( GetType() );
 
                     // To read the file, create a StreamReader.
-                    StreamReader ReadFileStream = new StreamReader( Environment.GetFolderPath( Environment.SpecialFolder.ApplicationData ) + "\\Harmony\\Plugins\\" + GetType() + ".config" );
-                    IProvider LoadedProvider = (IProvider) SerializerObj.Deserialize( ReadFileStream );
+                    using ( StreamReader ReadFileStream = new StreamReader( Environment.GetFolderPath( Environment.SpecialFolder.ApplicationData ) + "\\Harmony\\Plugins\\" + GetType() + ".config" ) )
+                    {
+                        IProvider LoadedProvider = (IProvider) SerializerObj.Deserialize( ReadFileStream );
 
-                    ReadFileStream.Close();
+                        ReadFileStream.Close();
 
-                    return LoadedProvider;
+                        return LoadedProvider;
+                    }
                 }
                 catch
                 {}

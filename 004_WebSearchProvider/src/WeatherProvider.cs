@@ -47,14 +47,16 @@ namespace WebSearchProvider
                     XmlSerializer SerializerObj = new XmlSerializer( GetType() );
 
                     // To read the file, create a StreamReader.
-                    StreamReader ReadFileStream = new StreamReader( Environment.GetFolderPath( Environment.SpecialFolder.ApplicationData ) + "\\Harmony\\Plugins\\" + GetType() + ".config" );
-                    // XmlSerializer restores only the public read-write properties, so Version
-                    // always comes from the assembly, never from the file.
-                    IProvider LoadedProvider = (IProvider) SerializerObj.Deserialize( ReadFileStream );
+                    using ( StreamReader ReadFileStream = new StreamReader( Environment.GetFolderPath( Environment.SpecialFolder.ApplicationData ) + "\\Harmony\\Plugins\\" + GetType() + ".config" ) )
+                    {
+                        // XmlSerializer restores only the public read-write properties, so Version
+                        // always comes from the assembly, never from the file.
+                        IProvider LoadedProvider = (IProvider) SerializerObj.Deserialize( ReadFileStream );
 
-                    ReadFileStream.Close();
+                        ReadFileStream.Close();
 
-                    return LoadedProvider;
+                        return LoadedProvider;
+                    }
                 }
                 catch
                 {}
