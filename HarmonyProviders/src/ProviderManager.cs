@@ -40,14 +40,13 @@ namespace HarmonyProviders
 					{
 						if (!T.IsAbstract)
 						{
-							object[] ProviderAbility =
+							object[] providerAttributes =
 									T.GetCustomAttributes(typeof(ProviderAttribute), true);
-							if (ProviderAbility.Length > 0)
+							if (providerAttributes.Length > 0)
 							{
-								Type providerType = T;
 								// A marked class that is not an IProvider yields null here and
 								// fails on Initialize.
-								IProvider providerObject = Activator.CreateInstance(providerType)
+								IProvider providerObject = Activator.CreateInstance(T)
 										as IProvider;
 								// The instance returned by Initialize, not the one created, is
 								// what gets stored.
