@@ -98,9 +98,9 @@ namespace DefaultSearchProvider
             {
                 try
                 {
-                    string[] sa = _searchString.Split(' ');
+                    string[] words = _searchString.Split(' ');
                     // First word is the program, the text after it its arguments.
-                    System.Diagnostics.Process.Start(sa[0], _searchString.Substring(sa[0].Length));
+                    System.Diagnostics.Process.Start(words[0], _searchString.Substring(words[0].Length));
                 }
                 catch
                 {
@@ -168,7 +168,7 @@ namespace DefaultSearchProvider
             // The search text is a pattern (MainForm sends "n.*p.*" for "np") matched against the
             // lowercased name; an empty string matches every application.
             currentFiles = from item in HarmonyIndex.Index.IndexDatabase.Descendants("item")
-                           where item.Element("FileType").Value == "Application" && reg.IsMatch(item.Element("Name").Value.ToLower().ToString())
+                           where item.Element("FileType").Value == "Application" && reg.IsMatch(item.Element("Name").Value.ToLower())
                            let l = new { item = item, aCount = Convert.ToInt32(item.Element("AccessCount").Value) }
                            orderby l.aCount descending
                            select new HarmonyFileInfo() { Name = l.item.Element("Name").Value, FileName = l.item.Element("FileName").Value, AccessCount = Convert.ToInt32(l.item.Element("AccessCount").Value) };
